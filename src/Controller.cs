@@ -117,6 +117,8 @@ public class Controller : MonoBehaviour {
 
     IEnumerator AttackPhase()
     {
+        Waves.instance.FinishedWaves = false;
+        MusicManager.instance.StartMermaidAttack();
 
         //Fase de comparar la fuerza del indicador con el número de notas musicales que aciertes
         if (indicator.PowerValue() < 4)

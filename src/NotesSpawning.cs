@@ -103,10 +103,9 @@ public class NotesSpawning : MonoBehaviour {
             }
 
             musicNote.SetActive(true);
-
-            // Left true when the pool is empty, which stops all later spawning.
-            isSpawning = false;
         }
+
+        isSpawning = false;
     }
 
     private void PlayMusic()
