@@ -48,7 +48,7 @@ namespace UnityEngine
                     {
                         foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         {
-                            if (!field.IsNotSerialized)
+                            if (!field.IsDefined(typeof(NonSerializedAttribute), false))
                             {
                                 object value = field.GetValue(source);
                                 field.SetValue(pair.Value, value is Object reference && clones.TryGetValue(reference, out Object clone) ? clone : value);
