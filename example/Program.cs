@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -37,23 +38,24 @@ public static class Program
         Host.Flush();
     }
 
+    static readonly Dictionary<string, KeyCode> Keys = new Dictionary<string, KeyCode>
+    {
+        ["space"] = KeyCode.Space,
+        ["up"] = KeyCode.UpArrow,
+        ["down"] = KeyCode.DownArrow,
+        ["attack"] = KeyCode.A,
+    };
+
     static bool Run(SceneBuilder scene, string[] words)
     {
+        if (words.Length == 1 && Keys.TryGetValue(words[0], out KeyCode key))
+        {
+            Host.PressKey(key);
+            return true;
+        }
         float seconds = 0;
         switch (words.FirstOrDefault())
         {
-            case "space" when words.Length == 1:
-                Host.PressKey(KeyCode.Space);
-                break;
-            case "up" when words.Length == 1:
-                Host.PressKey(KeyCode.UpArrow);
-                break;
-            case "down" when words.Length == 1:
-                Host.PressKey(KeyCode.DownArrow);
-                break;
-            case "attack" when words.Length == 1:
-                Host.PressKey(KeyCode.A);
-                break;
             case "wait" when words.Length == 2 && float.TryParse(words[1], out seconds) && seconds >= 0:
                 Host.Wait(seconds);
                 break;

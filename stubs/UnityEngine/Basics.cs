@@ -79,7 +79,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space,
         UpArrow,
         DownArrow,
@@ -142,11 +141,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 }

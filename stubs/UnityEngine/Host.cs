@@ -2,6 +2,7 @@
 // clears the scene, binds and presses keys, and shows on the console what the screen and speakers
 // would, a run of one line folded into one line with a count.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -11,22 +12,21 @@ namespace UnityEngine
         static string pending;
         static int repeats;
 
-        public static float FrameStep => Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60;
+        static float FrameStep => Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60;
 
         // Starts, physics, Updates, coroutines that are due, then those waiting for the frame's end.
         public static void Frame()
         {
             Time.Advance(FrameStep);
 
-            var unstarted = GameObject.Active<MonoBehaviour>().FindAll(s => !s.started && s.enabled);
-            while (unstarted.Count > 0)
+            List<MonoBehaviour> unstarted;
+            while ((unstarted = GameObject.Active<MonoBehaviour>().FindAll(s => !s.started && s.enabled)).Count > 0)
             {
                 foreach (MonoBehaviour script in unstarted)
                 {
                     script.started = true;
                     script.Send("Start");
                 }
-                unstarted = GameObject.Active<MonoBehaviour>().FindAll(s => !s.started && s.enabled);
             }
 
             Physics.Step(Time.deltaTime);

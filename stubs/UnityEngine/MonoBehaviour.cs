@@ -57,6 +57,7 @@ namespace UnityEngine
         object wait;
         double resumeAt;
 
+        // Ends the coroutine if it was stopped before or during this step.
         internal void Step()
         {
             if (stopped || !body.MoveNext() || stopped)
@@ -81,12 +82,8 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
     // Resumes once that many seconds of scaled time have passed.
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -96,7 +93,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 }
