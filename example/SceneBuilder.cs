@@ -17,7 +17,7 @@ public class SceneBuilder
 
     // Small, medium and hard, for both sides.
     public static readonly float[] Damages = { 10, 25, 40 };
-    public static readonly float[] Heights = { 0.5f, 1, 1.5f };
+    static readonly float[] Heights = { 0.5f, 1, 1.5f };
 
     public readonly Controller Controller;
     public readonly Indicator Indicator;

@@ -38,14 +38,10 @@ namespace UnityEngine
         }
     }
 
+    // Only passed to DrawRay, which draws nothing.
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
-
-        public static Color red => new Color { r = 1, a = 1 };
+        public static Color red => new Color();
     }
 
     // Scaled time: at timeScale 0 it stops, while frames and Updates go on.
