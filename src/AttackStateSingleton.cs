@@ -134,9 +134,9 @@ public class AttackStateSingleton : MonoBehaviour {
 
         if (gameOver)
         {
-            // Cleared immediately so the closing coroutine starts once; Update still re-sets it
-            // every frame while a life stays at or below zero.
-            gameOver = false;
+            // Update stops here so the closing coroutine starts once; the coroutine runs on while
+            // the script is disabled.
+            enabled = false;
             StartCoroutine("CloseCourtines");
         }
     }

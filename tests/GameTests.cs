@@ -168,6 +168,7 @@ public class GameTests
         Assert.Equal(1, Time.timeScale);
         Host.Wait(0.2f);
         Assert.Equal(0, Time.timeScale);
+        Assert.Single(Regex.Matches(Shown(), "close"));
     }
 
     [Fact]
