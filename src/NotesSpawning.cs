@@ -71,8 +71,8 @@ public class NotesSpawning : MonoBehaviour {
 
 
             //Las olas de fondo también son la barra de vida entonces..
-            lifeBars[0].fillAmount = (float)mainCharacter.Life / 100;
-            lifeBars[1].fillAmount = (float)enemy.Life / 100;
+            lifeBars[0].fillAmount = mainCharacter.Life / 100;
+            lifeBars[1].fillAmount = enemy.Life / 100;
         }
 
         if(Input.GetKeyDown(KeyCode.Space) && startGame == false)
