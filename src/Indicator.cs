@@ -79,9 +79,7 @@ public class Indicator : MonoBehaviour {
                 }
                 else
                 {
-                    int value = Random.Range(0, 2);
-
-                    if (value == 1)
+                    if (Random.Range(0, 2) == 1)
                     {
                         enemy.StartAttack();
                     }
@@ -104,9 +102,7 @@ public class Indicator : MonoBehaviour {
     public int PowerValue()
     {
         // Truncates, so a fill of 0.79 reads as 7.
-        int value = (int)(powerBar.fillAmount * 10);
-
-        return value;
+        return (int)(powerBar.fillAmount * 10);
     }
 
     public void SetValueToZero()
@@ -116,9 +112,7 @@ public class Indicator : MonoBehaviour {
 
     public int EnemyPowerValue()
     {
-        int value = (int)(powerBarEnemy.fillAmount * 10);
-
-        return value;
+        return (int)(powerBarEnemy.fillAmount * 10);
     }
 
     public void SetEnemyValueToZero()
